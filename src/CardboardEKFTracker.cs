@@ -117,7 +117,7 @@ public class CardboardEKFTracker : MonoBehaviour {
     }
 
     public void stop_sensors() {
-        
+        Input.gyro.enabled = false;
     }
 
     // Use GYROSCOPE only.

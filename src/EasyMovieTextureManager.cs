@@ -23,12 +23,21 @@ public class EasyMovieTextureManager
 		return obj.GetComponent<Renderer>().material;
 	}
 	/// <summary>
-	/// target must be non-null and carry a Renderer; nothing here creates one. Each call adds
-	/// another MediaPlayerCtrl to target.
+	/// Without a target a plane is made for the film. A reused load is registered under its path
+	/// and kept across scenes, and loading that path again gives the same object; otherwise each
+	/// call adds another MediaPlayerCtrl to target.
 	/// </summary>
 	public GameObject load(string path, bool loop = true, bool autoplay = true, bool reuse = true, GameObject target = null, bool white = false, bool support_rockchip = true)
 	{
+        if (reuse && loaded_movies.ContainsKey(path))
+        {
+            return loaded_movies[path];
+        }
         GameObject obj = target;
+        if (obj == null)
+        {
+            obj = GameObject.CreatePrimitive(PrimitiveType.Plane);
+        }
         Material material = Resources.Load("Materials/UnlitTextureMaterial") as Material;
         Texture2D texture1 = null;
         if (white)
@@ -61,6 +70,12 @@ public class EasyMovieTextureManager
         control.m_bLoop = loop;
         control.m_bAutoPlay = autoplay;
 
+        if (reuse)
+        {
+            loaded_movies[path] = obj;
+            loaded_movie_players[path] = control;
+            GameObject.DontDestroyOnLoad(obj);
+        }
         return obj;
 	}
 	public Material get_material(string path)

@@ -6,7 +6,7 @@ using Parse;
 
 
 
-public class ParseConvert
+public static class ParseConvert
 {
 	public static ParseObject from_instance(object instance, ParseObject parse = null)
 	{
@@ -173,7 +173,7 @@ public class ParseConvert
 	/// <summary>
 	/// Needs a parameterless constructor so fields can be filled into a fresh instance.
 	/// </summary>
-	public static T to_instance<T>(ParseObject parse) where T : new()
+	public static T to_instance<T>(this ParseObject parse) where T : new()
 	{
 		T instance = new T(); // otherwise cannot fill null object with its values
 

@@ -7,6 +7,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
+using FacebookOperations;
 
 
 

@@ -51,8 +51,8 @@ public class vrplayer_cinema : vrplayer_base {
 	GameObject head_object;
 
 	float height;
-	float forward_offset;
-	float updown_offset;
+	float forward_offset = 50f;
+	float updown_offset = 50f;
 
 	MediaPlayerCtrl control;
 
@@ -238,6 +238,8 @@ public class vrplayer_cinema : vrplayer_base {
 		on_update_head_reset();
 
 		update_subtitle();
+
+		VrplayerSceneLevel.get_active().on_update();
 
 		// log_parse keeps returning early until the player reports a positive duration, so it is
 		// retried every frame until it records the film or finds a shared movie.

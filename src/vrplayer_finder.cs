@@ -8,6 +8,7 @@ using System;
 using System.IO;
 
 using DG.Tweening;
+using ex;
 
 /// <summary>
 /// File browser listing folders and supported video files; choosing a folder moves into it, and
