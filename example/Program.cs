@@ -45,7 +45,7 @@ public static class Program
 					GameObject.Find("Head").transform.localRotation = Quaternion.Euler(angles[1], angles[0], 0);
 					break;
 				case "load": Engine.load(rest); break;
-				case "wait": run((int)(float.Parse(rest) / Time.deltaTime), ref shown); break;
+				case "wait": run((int)Math.Round(float.Parse(rest) / Time.deltaTime), ref shown); break;
 				case "quit": Engine.quit(); return;
 			}
 		}

@@ -40,7 +40,8 @@ public class FocusButtonUtil
 		{
 			button.transform.parent = parent.transform;
 		}
-		button.transform.localScale = scale;
+		// The scale sizes the icon and the text; the collider on the root keeps its radius of focus_size.
+		foreach (Transform child in button.transform) child.localScale = scale;
 		button.transform.Find("Icon").GetComponent<Renderer>().material.mainTexture = Resources.Load(icon_path) as Texture;
 		Text label = button.transform.Find("Text").GetComponent<Text>();
 		label.text = text;

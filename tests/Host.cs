@@ -44,7 +44,7 @@ public static class Host
 		for (int i = 0; i < count; i++) Engine.frame();
 	}
 
-	public static void seconds(float seconds) => frames((int)(seconds / Time.deltaTime));
+	public static void seconds(float seconds) => frames((int)Math.Round(seconds / Time.deltaTime));
 
 	// Runs frames until the condition holds, for work that waits on a server; fails after the time-out.
 	public static void until(Func<bool> condition, int timeout_ms = 15000)

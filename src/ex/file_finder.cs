@@ -48,16 +48,12 @@ namespace ex
 			find("..", true);
 		}
 
+		// New lists, so a caller still going through the old ones is not disturbed.
 		void list()
 		{
-			files.Clear();
-			directories.Clear();
-			if (!Directory.Exists(current_path))
-			{
-				return;
-			}
-			files.AddRange(Directory.GetFiles(current_path).Where(f => extensions.Length == 0 || extensions.Contains(Path.GetExtension(f).TrimStart('.').ToLower())).OrderBy(f => f));
-			directories.AddRange(Directory.GetDirectories(current_path).OrderBy(d => d));
+			bool exists = Directory.Exists(current_path);
+			files = exists ? Directory.GetFiles(current_path).Where(f => extensions.Length == 0 || extensions.Contains(Path.GetExtension(f).TrimStart('.').ToLower())).OrderBy(f => f).ToList() : new List<string>();
+			directories = exists ? Directory.GetDirectories(current_path).OrderBy(d => d).ToList() : new List<string>();
 		}
 	}
 }

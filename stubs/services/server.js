@@ -3,14 +3,14 @@ const fs = require('fs');
 const path = require('path');
 const crypto = require('crypto');
 const express = require('express');
-const { ParseServer } = require('parse-server');
 const S3rver = require('s3rver');
 
 const settings = JSON.parse(fs.readFileSync(path.join(__dirname, '../../settings.json'), 'utf8'));
 const run = path.join(__dirname, 'run');
 const mail_folder = path.join(run, 'mail');
 for (const folder of [mail_folder, path.join(run, 'files'), path.join(run, 's3')]) fs.mkdirSync(folder, { recursive: true });
-process.chdir(run); // the files adapter keeps files under ./files
+process.chdir(run); // the files adapter keeps files under ./files, parse-server its logs under ./logs
+const { ParseServer } = require('parse-server');
 
 function write_mail(kind, { link, user }) {
 	const to = user.get('email');
