@@ -17,9 +17,9 @@ namespace com.elravex.intentplugin
 
 		public static string get_path() { return path; }
 		public static void set_path(string new_path) { path = new_path; }
-		public static void volume_raise() { volume = Math.Min(volume + 1, 15); }
-		public static void volume_lower() { volume = Math.Max(volume - 1, 0); }
-		public static void open_gallery() { gallery_open_count++; }
+		public static void volume_raise() { volume = Math.Min(volume + 1, 15); Debug.Log("device volume: " + volume); }
+		public static void volume_lower() { volume = Math.Max(volume - 1, 0); Debug.Log("device volume: " + volume); }
+		public static void open_gallery() { gallery_open_count++; Debug.Log("gallery opened"); }
 
 		public static void create_and_save_thumbnail(string video, string save_path, bool micro, bool async)
 		{
