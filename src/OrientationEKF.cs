@@ -8,8 +8,11 @@ public class OrientationEKF {
     const double gravity_gain = 0.5;
     const double turning_rate = 0.05;
 
+    // Gravity as the engine reads it (a phone lying flat, screen up, reads (0, 0, -1)): the world's z axis is up.
+    static readonly double[] world_gravity = { 0, 0, -1 };
+
     Matrix3x3d sensor_from_world;
-    double[] world_gravity; // gravity in the world frame, taken from the first reading after reset
+    bool aligned; // the first reading after reset sets the orientation from gravity
     double[] last_gyro_rate; // rad/s in the sensor frame
     int last_gyro_event_ms;
     int last_time_ms;
@@ -19,10 +22,10 @@ public class OrientationEKF {
         reset();
     }
 
-    // The world frame becomes the sensor's frame at the next reading.
+    // The next reading sets the orientation from the measured gravity.
     public void reset() {
         sensor_from_world = new Matrix3x3d();
-        world_gravity = null;
+        aligned = false;
         last_gyro_rate = new double[3];
         has_time = false;
     }
@@ -41,10 +44,6 @@ public class OrientationEKF {
         double length = Math.Sqrt(acceleration.x * acceleration.x + acceleration.y * acceleration.y + acceleration.z * acceleration.z);
         if (length < 1e-6) return; // no reading
         double[] measured = { acceleration.x / length, acceleration.y / length, acceleration.z / length };
-        if (world_gravity == null) {
-            world_gravity = sensor_from_world.multiply(measured, true);
-            return;
-        }
         double[] expected = sensor_from_world.multiply(world_gravity);
         // Turning about expected x measured brings the expected gravity toward the measured one.
         double[] axis = {
@@ -52,11 +51,18 @@ public class OrientationEKF {
             expected[2] * measured[0] - expected[0] * measured[2],
             expected[0] * measured[1] - expected[1] * measured[0] };
         double sine = Math.Sqrt(axis[0] * axis[0] + axis[1] * axis[1] + axis[2] * axis[2]);
-        if (sine < 1e-9) return;
         double cosine = expected[0] * measured[0] + expected[1] * measured[1] + expected[2] * measured[2];
+        double angle = Math.Atan2(sine, cosine);
+        bool first = !aligned;
+        aligned = true;
+        if (sine < 1e-9) {
+            if (cosine > 0 || !first) return;
+            axis = new double[] { 1, 0, 0 }; // upside down at the first reading: half a turn about x
+            sine = 1;
+        }
         double rate = Math.Sqrt(last_gyro_rate[0] * last_gyro_rate[0] + last_gyro_rate[1] * last_gyro_rate[1] + last_gyro_rate[2] * last_gyro_rate[2]);
-        double share = Math.Min(1, gravity_gain * dt / (1 + rate * rate / (turning_rate * turning_rate)));
-        sensor_from_world = Matrix3x3d.rotation(axis, Math.Atan2(sine, cosine) * share / sine) * sensor_from_world;
+        double share = first ? 1 : Math.Min(1, gravity_gain * dt / (1 + rate * rate / (turning_rate * turning_rate)));
+        sensor_from_world = Matrix3x3d.rotation(axis, angle * share / sine) * sensor_from_world;
     }
 
     public int getLastestGyroEventClockTimeMS() {

@@ -51,34 +51,61 @@ public class TrackingTests
 		return Debug.lines.Skip(start).ToArray();
 	}
 
-	[Fact]
-	public void the_head_turns_with_the_gyroscope_about_gravity_and_reset_brings_it_back()
+	// The head on a phone held as the acceleration says: its view's elevation and heading, in degrees.
+	static Transform head(Vector3 acceleration)
 	{
+		Input.acceleration = acceleration;
 		Host.start("head_tracking");
-		Transform head = GameObject.Find("Head").transform;
-		CardboardEKFTracker tracker = head.GetComponent<CardboardEKFTracker>();
+		Host.frames(2);
+		return GameObject.Find("Head").transform;
+	}
+
+	static (float elevation, float heading) view(Transform head)
+	{
+		Vector3 forward = head.localRotation * Vector3.forward;
+		return (Mathf.Asin(forward.y) * Mathf.Rad2Deg, Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg);
+	}
+
+	[Fact]
+	public void the_head_starts_level_upright_and_straight_up_or_down_lying_flat()
+	{
 		try {
-			Host.frames(2);
-			Quaternion start = head.localRotation;
-			Host.frames(30);
-			Assert.True(Quaternion.Angle(start, head.localRotation) < 0.1f);
+			Transform upright = head(new Vector3(1, 0, 0));
+			Assert.InRange(view(upright).elevation, -2, 2);
+			Host.frames(100);
+			Assert.InRange(view(upright).elevation, -2, 2);
+			Assert.InRange(Mathf.Abs(view(head(new Vector3(0, 0, -1))).elevation), 88, 90);
+			Assert.InRange(Mathf.Abs(view(head(new Vector3(0, 0, 1))).elevation), 88, 90);
+		} finally {
+			Input.acceleration = new Vector3(0, -1, 0);
+		}
+	}
 
-			Input.gyro.rotationRate = new Vector3(0, 0.5f, 0); // rad/s about gravity's axis
+	[Fact]
+	public void a_turn_about_gravity_turns_the_view_sideways_and_reset_brings_it_back()
+	{
+		Transform upright = head(new Vector3(1, 0, 0));
+		try {
+			var start = view(upright);
+			Input.gyro.rotationRate = new Vector3(0.5f, 0, 0); // rad/s about gravity's axis
 			Host.seconds(1);
-			Assert.InRange(Quaternion.Angle(start, head.localRotation), 27, 31); // 0.5 rad is 28.6 degrees
-			Quaternion turn = Quaternion.Inverse(start) * head.localRotation;
-			Assert.True(Mathf.Abs(turn.x) + Mathf.Abs(turn.z) < 0.01f);
-
-			tracker.stop_tracking(); // the gyroscope off reads still
-			Host.frames(1);
-			Quaternion stopped = head.localRotation;
-			Host.frames(10);
-			Assert.True(Quaternion.Angle(stopped, head.localRotation) < 0.1f);
-
 			Input.gyro.rotationRate = Vector3.zero;
-			tracker.start_tracking();
+			Host.frames(2);
+			var turned = view(upright);
+			Assert.InRange(Mathf.Abs(start.heading - turned.heading), 27, 30.5f); // 0.5 rad is 28.6 degrees
+			Assert.InRange(turned.elevation, -2, 2);
+			Host.frames(30);
+			Assert.Equal(turned.heading, view(upright).heading, 1);
+
+			upright.GetComponent<CardboardEKFTracker>().start_tracking();
 			Host.frames(1);
-			Assert.True(Quaternion.Angle(start, head.localRotation) < 0.1f);
+			Assert.Equal(start.heading, view(upright).heading, 1);
+
+			Transform flat = head(new Vector3(0, 0, -1)); // looking straight up or down, the turn is kept whole
+			Quaternion before = flat.localRotation;
+			Input.gyro.rotationRate = new Vector3(0, 0, 0.5f);
+			Host.seconds(1);
+			Assert.InRange(Quaternion.Angle(before, flat.localRotation), 27, 31);
 		} finally {
 			Input.gyro.rotationRate = Vector3.zero;
 			Input.gyro.enabled = false;

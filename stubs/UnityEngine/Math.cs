@@ -54,7 +54,10 @@ namespace UnityEngine
 			{
 				float m12 = 2 * (y * z - w * x), m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
 				float m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
-				return new Vector3(wrap(Mathf.Asin(Mathf.Clamp(-m12, -1, 1))), wrap(Mathf.Atan2(m02, m22)), wrap(Mathf.Atan2(m10, m11)));
+				float pitch = wrap(Mathf.Asin(Mathf.Clamp(-m12, -1, 1)));
+				// Looking straight up or down, y and z turn about the same axis: the whole turn goes into y.
+				if (Mathf.Abs(m12) > 0.99999f) return new Vector3(pitch, wrap(Mathf.Atan2(-m12 * 2 * (x * y - w * z), 1 - 2 * (y * y + z * z))), 0);
+				return new Vector3(pitch, wrap(Mathf.Atan2(m02, m22)), wrap(Mathf.Atan2(m10, m11)));
 			}
 		}
 
