@@ -1,8 +1,9 @@
 // The start: loads the scene named on the command line (default parse_init), runs frames, and reads typed lines,
-// each one user action (README lists them). It prints Debug.Log lines, what OnGUI draws when it changes, and
-// each scene change.
+// each one user action (README lists them). It prints Debug.Log lines, what OnGUI draws when it changes, each UI
+// text that changes, each sound that starts or stops, and each scene change.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -30,10 +31,14 @@ public static class Program
 			Console.WriteLine("> " + line);
 			string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 			string rest = words.Length > 1 ? words[1] : "";
-			switch (words.FirstOrDefault()) {
+			try {
+				switch (words.FirstOrDefault()) {
 				case "event":
 					string[] parts = rest.Split(' ', 2);
-					EventManager.get_instance().execute(parts[0], parts.Length > 1 ? find(parts[1]) : null);
+					object data = parts.Length > 1 ? find(parts[1]) : null;
+					// A gaze button hands on its own data, as when it is gazed at.
+					if ((data as GameObject)?.GetComponent<FocusButtonBehaviour>() is FocusButtonBehaviour button) button.on_pressed_action(button.gameObject);
+					else EventManager.get_instance().execute(parts[0], data);
 					break;
 				case "type":
 					string[] field = rest.Split(' ', 2);
@@ -47,16 +52,31 @@ public static class Program
 				case "load": Engine.load(rest); break;
 				case "wait": run((int)Math.Round(float.Parse(rest) / Time.deltaTime), ref shown); break;
 				case "quit": Engine.quit(); return;
+				}
+			} catch (Exception e) {
+				Debug.Log(e); // as the engine does for its messages
 			}
 		}
 		Engine.quit();
 	}
 
-	// Runs frames at the engine's pace, printing what OnGUI draws when it changes.
+	static Dictionary<Text, string> texts = new Dictionary<Text, string>();
+	static Dictionary<AudioSource, bool> sounds = new Dictionary<AudioSource, bool>();
+
+	// Runs frames at the engine's pace, printing what OnGUI draws, the UI texts and the sounds when they change (a
+	// sound that is gone has stopped).
 	static void run(int frames, ref string shown)
 	{
 		for (int i = 0; i < frames; i++) {
 			Engine.frame();
+			Dictionary<Text, string> now = UnityEngine.Object.FindObjectsOfType<Text>().ToDictionary(t => t, t => t.text);
+			foreach (var (text, value) in now)
+				if (value != texts.GetValueOrDefault(text, "")) Console.WriteLine($"text {text.gameObject.name}: {value}");
+			texts = now;
+			Dictionary<AudioSource, bool> playing = UnityEngine.Object.FindObjectsOfType<AudioSource>().ToDictionary(s => s, s => s.isPlaying);
+			foreach (AudioSource source in playing.Keys.Union(sounds.Keys).Where(s => playing.GetValueOrDefault(s) != sounds.GetValueOrDefault(s)))
+				Console.WriteLine($"audio {source.gameObject.name}: " + (playing.GetValueOrDefault(source) ? "play " + source.clip.name : "stop"));
+			sounds = playing;
 			string gui = string.Join(" | ", Engine.gui);
 			if (gui != shown && gui != "") Console.WriteLine("gui: " + gui);
 			shown = gui;

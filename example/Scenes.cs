@@ -51,6 +51,9 @@ public static class Scenes
 				new GameObject("focus").AddComponent<Renderer>().gameObject.AddComponent<CenterBehaviour>();
 				text("DebugText");
 				text("SubtitleText");
+				text("OverlayText");
+				text("HotspotText");
+				new GameObject("HotspotImage").AddComponent<RawImage>();
 				GameObject cinema = new GameObject(scene);
 				cinema.AddComponent<vrplayer_cinema>();
 				cinema.AddComponent<LogUpdateBehaviour>();

@@ -102,6 +102,11 @@ public class Core
 		source.Play();
 	}
 
+	public Texture hotspot_texture()
+	{
+		return Resources.Load("Textures/scene/hotspot/" + hotspot_image) as Texture;
+	}
+
 	public void reset_link_and_hotspot()
 	{
 		overlay_text = string.Empty;

@@ -67,6 +67,10 @@ public class vrplayer_cinema : vrplayer_base {
 	Text debug_text;
 	Text subtitle_text;
 
+	Text overlay_text;
+	Text hotspot_text;
+	RawImage hotspot_image;
+
 	string active_subtitle = string.Empty;
 
 	string _path = string.Empty;
@@ -212,6 +216,10 @@ public class vrplayer_cinema : vrplayer_base {
 
 		head_component = head_object.GetComponent<CardboardHead>();
 
+		overlay_text = GameObject.Find("OverlayText").GetComponent<Text>();
+		hotspot_text = GameObject.Find("HotspotText").GetComponent<Text>();
+		hotspot_image = GameObject.Find("HotspotImage").GetComponent<RawImage>();
+
 		Core.get_instance().reset_link_and_hotspot();
 
 		apply(Core.get_instance().finder_mode);
@@ -238,6 +246,8 @@ public class vrplayer_cinema : vrplayer_base {
 		on_update_head_reset();
 
 		update_subtitle();
+
+		update_overlay();
 
 		VrplayerSceneLevel.get_active().on_update();
 
@@ -445,6 +455,20 @@ public class vrplayer_cinema : vrplayer_base {
 		}
 	}
 
+	// The overlay and the hotspot show while their visibility is above 0, that visibility their strength.
+	// Nothing lowers the overlay after set_overlay_text, so it falls to 0 over two seconds.
+	void update_overlay(){
+		Core core = Core.get_instance();
+		core.overlay_visibility = Mathf.Max(0, core.overlay_visibility - Time.deltaTime / 2);
+		overlay_text.text = core.overlay_visibility > 0 ? core.overlay_text : string.Empty;
+		overlay_text.color = new Color(1, 1, 1, Mathf.Clamp01(core.overlay_visibility));
+
+		hotspot_text.text = core.hotspot_visiblity > 0 ? core.hotspot_text : string.Empty;
+		hotspot_text.color = new Color(1, 1, 1, Mathf.Clamp01(core.hotspot_visiblity));
+		hotspot_image.texture = core.hotspot_visiblity > 0 ? core.hotspot_texture() : null;
+		hotspot_image.color = hotspot_text.color;
+	}
+
 	void sync_subtitle(int time){
 		if(subtitle != null){
 			subtitle.sync_time(time);
@@ -586,6 +610,11 @@ public class vrplayer_cinema : vrplayer_base {
 	//logging
 
 	void logging_start(){
+		// With no player (finder mode with a flat screen) there is nothing to log yet.
+		if(control == null){
+			return;
+		}
+
 		// A new log is started only after logging_complete has cleared the flag, so calling apply
 		// again during playback keeps the current log.
 		if(!is_logging_started){
@@ -602,8 +631,7 @@ public class vrplayer_cinema : vrplayer_base {
 
 			logging.uuid = SystemInfo.deviceUniqueIdentifier;
 
-			// Must run after play(), since control is set there; in finder mode with a flat
-			// screen, control can be missing.
+			// Must run after play(), since control is set there.
 			logging.duration = control.GetDuration();
 
 			logging.created_at = DateUtils.to_safe_string(DateTime.UtcNow);

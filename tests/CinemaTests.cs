@@ -102,6 +102,12 @@ public class CinemaTests
 		Host.seconds(2.6f);
 		Assert.Equal("Head angle is updated", Core.get_instance().overlay_text);
 		near(Quaternion.Euler(0, 30, 0), root.rotation);
+		Text overlay = Host.find<Text>("OverlayText");
+		Assert.Equal("Head angle is updated", overlay.text);
+		Host.seconds(1);
+		Assert.InRange(overlay.color.a, 0.4f, 0.6f);
+		Host.seconds(1.1f);
+		Assert.Equal("", overlay.text);
 	}
 
 	[Fact]

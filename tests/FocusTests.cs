@@ -80,6 +80,27 @@ public class FocusTests
 	}
 
 	[Fact]
+	public void a_gazed_hotspot_shows_its_text_and_image_until_the_gaze_has_left()
+	{
+		Core core = panorama();
+		core.english = false;
+		aim(button("FocusButtonVrplayerHotspot"));
+		Host.frames(125);
+		Text text = Host.find<Text>("HotspotText");
+		RawImage image = Host.find<RawImage>("HotspotImage");
+		Assert.Equal(core.hotspot_text, text.text);
+		Assert.Contains(text.text, c => c >= '\u0600'); // Arabic
+		Assert.Equal((1f, 1f), (text.color.a, image.color.a));
+		Assert.Equal("fountain", image.texture.name);
+		Host.look(0, -90);
+		Host.frames(60);
+		Assert.InRange(text.color.a, 0.4f, 0.6f);
+		Host.frames(65);
+		Assert.Equal("", text.text);
+		Assert.Null(image.texture);
+	}
+
+	[Fact]
 	public void the_reticle_hides_while_the_screen_has_focus()
 	{
 		Host.cinema();

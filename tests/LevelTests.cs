@@ -44,6 +44,7 @@ public class LevelTests
 	[Fact]
 	public void the_movie_list_pages_and_plays_the_gazed_movie()
 	{
+		int logged = Debug.lines.Count;
 		Host.cinema();
 		VrplayerCategory category = Core.get_instance().active_category;
 		category.movies.AddRange(Enumerable.Range(0, 8).Select(i => new VrplayerMovie("/films/" + i + ".mp4")));
@@ -62,6 +63,10 @@ public class LevelTests
 		Host.frames(190);
 		Assert.Equal("/films/7.mp4", Core.get_instance().active_movie_path);
 		Assert.NotSame(old, GameObject.Find("vrplayer_cinema"));
+		Assert.Empty(Object.FindObjectsOfType<MediaPlayerCtrl>()); // the list stays open on a flat screen
+		execute("on_toggle_movies_list");
+		Assert.Equal("file:///films/7.mp4", Object.FindObjectsOfType<MediaPlayerCtrl>().Single().m_strFileName);
+		Assert.DoesNotContain(Debug.lines.Skip(logged), l => l.Contains("Exception"));
 	}
 
 	[Fact]

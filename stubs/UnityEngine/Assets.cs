@@ -208,6 +208,7 @@ namespace UnityEngine.UI
 	{
 		public string text = "";
 		public int fontSize = 14;
+		public Color color = Color.white;
 	}
 
 	public class RawImage : Behaviour
