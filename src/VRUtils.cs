@@ -6,9 +6,9 @@ public class VRUtils {
 	public enum VRHeadTrakingMode { }
 
 	//---
-	// Stereo is told from content: halves that look alike (their difference under a quarter of the frame's own
-	// variation) make LeftRight, else TopBottom. A uniform (blank) frame has no content to compare, so it goes by
-	// its aspect like any other: 2:1 is Spherical, anything else Single. A missing frame is Single.
+	// A 2:1 frame is Spherical whatever its content. Otherwise stereo is told from content: halves that look alike
+	// (their difference under a quarter of the frame's own variation) make LeftRight, else TopBottom, else Single.
+	// A uniform (blank) frame has no content to compare, so it is Single, and so is a missing frame.
 	public static VRType classify(Texture2D frame, string label) {
 		if (frame == null) {
 			Debug.Log(label + "VRUtils.classify: no frame: " + VRType.Single);
@@ -18,9 +18,9 @@ public class VRUtils {
 		Color[] pixels = frame.GetPixels();
 		float spread = variation(pixels);
 		VRType type = VRType.Single;
-		if (spread > 0.001f && difference(pixels, width, height, true) < spread / 4) type = VRType.LeftRight;
+		if (Mathf.Abs((float)width / height - 2) < 0.05f) type = VRType.Spherical;
+		else if (spread > 0.001f && difference(pixels, width, height, true) < spread / 4) type = VRType.LeftRight;
 		else if (spread > 0.001f && difference(pixels, width, height, false) < spread / 4) type = VRType.TopBottom;
-		else if (Mathf.Abs((float)width / height - 2) < 0.05f) type = VRType.Spherical;
 		Debug.Log(label + "VRUtils.classify " + width + "x" + height + ": " + type);
 		return type;
 	}
@@ -35,17 +35,27 @@ public class VRUtils {
 		return sum / pixels.Length;
 	}
 
-	// Mean distance between each pixel of the left (or bottom) half and its twin in the other half.
+	// Mean distance between each pixel of the left (or bottom) half and its twin in the other half, the twins of each
+	// stretch of 32 pixels in a row shifted sideways by what fits them best, up to a sixteenth of the half's width
+	// (the eyes' parallax, which changes with depth). About 128 rows, evenly spaced, are compared.
 	static float difference(Color[] pixels, int width, int height, bool side_by_side) {
 		int half_width = side_by_side ? width / 2 : width, half_height = side_by_side ? height : height / 2;
-		int offset = side_by_side ? half_width : half_height * width;
+		int offset = side_by_side ? half_width : half_height * width, most = half_width / 16, step = 1 + half_height / 128, rows = 0;
 		float sum = 0;
-		for (int y = 0; y < half_height; y++) {
-			for (int x = 0; x < half_width; x++) {
-				Color a = pixels[y * width + x], b = pixels[y * width + x + offset];
-				sum += Mathf.Abs(a.r - b.r) + Mathf.Abs(a.g - b.g) + Mathf.Abs(a.b - b.b);
+		for (int y = 0; y < half_height; y += step, rows++) {
+			for (int start = 0; start < half_width; start += 32) {
+				float best = float.MaxValue;
+				for (int shift = -most; shift <= most; shift++) {
+					float part = 0;
+					for (int x = start; x < System.Math.Min(start + 32, half_width); x++) {
+						Color a = pixels[y * width + x], b = pixels[y * width + System.Math.Clamp(x + shift, 0, half_width - 1) + offset];
+						part += Mathf.Abs(a.r - b.r) + Mathf.Abs(a.g - b.g) + Mathf.Abs(a.b - b.b);
+					}
+					best = Mathf.Min(best, part);
+				}
+				sum += best;
 			}
 		}
-		return sum / Mathf.Max(1, half_width * half_height);
+		return sum / Mathf.Max(1, half_width * rows);
 	}
 }

@@ -142,11 +142,13 @@ public class TestSceneTests
 	{
 		Host.start("IntentPluginTest");
 		string png = Path.Combine(Application.persistentDataPath, "image.png");
-		File.WriteAllBytes(png, new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 3, 0, 0, 0, 2, 8, 6, 0, 0, 0 });
+		// 3x2: red, green, blue over white, black, yellow.
+		File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAIAAAASFvFNAAAAFElEQVR42mP4z8DAAMH//4Pp/wwAScoH+SAeZEAAAAAASUVORK5CYII="));
 		RawImage image = new GameObject("image").AddComponent<RawImage>();
 		image.load_from_url("file://" + png);
 		Host.frames(2);
-		Assert.Equal((3, 2), (image.texture.width, image.texture.height));
+		Texture2D texture = (Texture2D)image.texture;
+		Assert.Equal((3, 2, new Color(1, 0, 0), Color.white), (texture.width, texture.height, texture.GetPixel(0, 1), texture.GetPixel(0, 0)));
 		Assert.Null(image.GetComponent<RawImageLoadFromUrl>());
 	}
 

@@ -22,7 +22,10 @@ public class TextTests
 		Host.frames(1);
 		Assert.Equal(new[] { ": Single", ": Single", ": Spherical" },
 			Debug.lines.Where(l => l.StartsWith("VRUtils.classify")).TakeLast(3).Select(l => l.Substring(l.LastIndexOf(':'))));
-		Assert.Equal(VRUtils.VRType.LeftRight, VRUtils.classify(frame(64, 32, 32, 32), ""));
+		Assert.Equal(VRUtils.VRType.LeftRight, VRUtils.classify(frame(64, 48, 32, 32), ""));
+		// Eyes 40 wide, the right one shifted by 2 (5%); a 2:1 landscape whose rows differ only by height (a horizon).
+		Assert.Equal(VRUtils.VRType.LeftRight, VRUtils.classify(frame(80, 30, 42, 30), ""));
+		Assert.Equal(VRUtils.VRType.Spherical, VRUtils.classify(frame(64, 32, 1, 32), ""));
 		Assert.Equal(VRUtils.VRType.TopBottom, VRUtils.classify(frame(32, 64, 32, 32), ""));
 		Assert.Equal(VRUtils.VRType.Spherical, VRUtils.classify(frame(64, 32, 64, 32), ""));
 		Assert.Equal(VRUtils.VRType.Single, VRUtils.classify(frame(48, 32, 48, 32), ""));

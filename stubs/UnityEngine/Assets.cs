@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using StbImageSharp;
 
 namespace UnityEngine
 {
@@ -22,11 +23,22 @@ namespace UnityEngine
 		public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
 		public Color GetPixel(int x, int y) => pixels[y * width + x];
 
-		// Art is a blank placeholder: a PNG's size is read from its header, its pixels stay blank.
+		// PNG and JPEG bytes are decoded. Bytes that do not decode, such as the blank placeholder art (a PNG header
+		// only), give the header's size with blank pixels.
 		internal static Texture2D from_bytes(byte[] data)
 		{
-			bool png = data.Length > 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
-			return png ? new Texture2D(big_endian(data, 16), big_endian(data, 20)) : new Texture2D(8, 8);
+			try {
+				ImageResult image = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha);
+				Texture2D texture = new Texture2D(image.Width, image.Height);
+				for (int i = 0; i < texture.pixels.Length; i++) {
+					int p = ((image.Height - 1 - i / image.Width) * image.Width + i % image.Width) * 4;
+					texture.pixels[i] = new Color(image.Data[p] / 255f, image.Data[p + 1] / 255f, image.Data[p + 2] / 255f, image.Data[p + 3] / 255f);
+				}
+				return texture;
+			} catch (Exception) {
+				bool png = data.Length > 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
+				return png ? new Texture2D(big_endian(data, 16), big_endian(data, 20)) : new Texture2D(8, 8);
+			}
 		}
 
 		static int big_endian(byte[] d, int i) => d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3];
@@ -154,7 +166,7 @@ namespace UnityEngine
 			string file = Directory.Exists(folder) ? Directory.GetFiles(folder).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path)) : null;
 			if (file == null) return null;
 			Object asset = Path.GetExtension(file) switch {
-				".png" => Texture2D.from_bytes(File.ReadAllBytes(file)),
+				".png" or ".jpg" => Texture2D.from_bytes(File.ReadAllBytes(file)),
 				".mat" => new Material(),
 				".prefab" => prefab(file),
 				".json" => new TextAsset { text = File.ReadAllText(file) },
