@@ -449,7 +449,8 @@ public class vrplayer_cinema : vrplayer_base {
 	}
 
 	void update_subtitle(){
-		if(subtitle != null){
+		// With no player (finder mode with a flat screen) the subtitle waits.
+		if(subtitle != null && control != null){
 			active_subtitle = subtitle.get_active_subtitle(get_current_time_ms());
 			subtitle_text.text = active_subtitle;
 		}

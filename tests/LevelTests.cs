@@ -45,9 +45,11 @@ public class LevelTests
 	public void the_movie_list_pages_and_plays_the_gazed_movie()
 	{
 		int logged = Debug.lines.Count;
+		string films = Directory.CreateTempSubdirectory("films").FullName;
+		File.WriteAllText(Path.Combine(films, "7.srt"), "1\n00:00:00,000 --> 00:00:09,000\nseven\n");
 		Host.cinema();
 		VrplayerCategory category = Core.get_instance().active_category;
-		category.movies.AddRange(Enumerable.Range(0, 8).Select(i => new VrplayerMovie("/films/" + i + ".mp4")));
+		category.movies.AddRange(Enumerable.Range(0, 8).Select(i => new VrplayerMovie(Path.Combine(films, i + ".mp4"))));
 		string[] shown() => Object.FindObjectsOfType<Text>().Select(t => t.text).Where(t => t.EndsWith(".mp4")).OrderBy(t => t).ToArray();
 		Assert.Empty(shown());
 		execute("on_toggle_movies_list");
@@ -61,11 +63,11 @@ public class LevelTests
 		GameObject old = GameObject.Find("vrplayer_cinema");
 		FocusTests.aim(FocusTests.labelled("7.mp4"));
 		Host.frames(190);
-		Assert.Equal("/films/7.mp4", Core.get_instance().active_movie_path);
+		Assert.Equal(Path.Combine(films, "7.mp4"), Core.get_instance().active_movie_path);
 		Assert.NotSame(old, GameObject.Find("vrplayer_cinema"));
 		Assert.Empty(Object.FindObjectsOfType<MediaPlayerCtrl>()); // the list stays open on a flat screen
 		execute("on_toggle_movies_list");
-		Assert.Equal("file:///films/7.mp4", Object.FindObjectsOfType<MediaPlayerCtrl>().Single().m_strFileName);
+		Assert.Equal("file://" + Path.Combine(films, "7.mp4"), Object.FindObjectsOfType<MediaPlayerCtrl>().Single().m_strFileName);
 		Assert.DoesNotContain(Debug.lines.Skip(logged), l => l.Contains("Exception"));
 	}
 
