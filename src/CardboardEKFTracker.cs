@@ -46,7 +46,9 @@ public class CardboardEKFTracker : MonoBehaviour {
     }
 
     void Update() {
-        update_tracking();
+        if (in_tracking) {
+            update_tracking();
+        }
     }
 
     void OnGUI() {

@@ -38,6 +38,6 @@ public class DateUtils
 
 	public static string to_safe_date_string(System.DateTime datetime)
 	{
-		return datetime.ToString(safe_date_format);
+		return datetime.ToString(safe_date_format, DateTimeFormatInfo.InvariantInfo);
 	}
 }

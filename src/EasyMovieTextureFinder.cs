@@ -37,11 +37,11 @@ public class EasyMovieTextureFinder : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Each tap makes a new plane and keeps only the newest in screen_object, so finish removes
-	/// only that one.
+	/// Each tap removes the plane of the last one and makes a new plane.
 	/// </summary>
 	void play(string path)
 	{
+		finish ();
 
 		screen_object = GameObject.CreatePrimitive(PrimitiveType.Plane);
 		screen_object.transform.position = new Vector3(0, 0, 0);

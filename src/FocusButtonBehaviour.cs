@@ -35,7 +35,7 @@ public class FocusButtonBehaviour : MonoBehaviour {
     }
     //----------------------------------------------
     void OnDrawGizmos() {
-        if(enable_debug == true) {
+        if(enable_debug == true && collider != null) {
             Gizmos.color = Color.yellow;
             Gizmos.DrawWireSphere(transform.position, gameObject.GetComponent<SphereCollider>().radius);
         }

@@ -110,13 +110,15 @@ public class IntentPlugin
 	
 	/// <summary>
 	/// Completion entry point; a path with no registered receiver, as for non-async requests, is
-	/// ignored.
+	/// ignored. A receiver is called once and then leaves the map.
 	/// </summary>
 	public void on_post_execute_thumbnail(string save_path)
 	{
 		if (async_receivers.ContainsKey(save_path))
 		{
-			async_receivers[save_path].on_post_execute(save_path);
+			IntentPluginAsyncReceiver receiver = async_receivers[save_path];
+			async_receivers.Remove(save_path);
+			receiver.on_post_execute(save_path);
 		}
 	}
 

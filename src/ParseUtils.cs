@@ -55,7 +55,11 @@ public class ParseUtils{
 	private void facebook_login_completed() {		
 		Task<ParseUser> login_task = ParseFacebookUtils.LogInAsync(FB.UserId, FB.AccessToken, FB.AccessTokenExpiresAt);
 		login_task.ContinueWith(t => {		
-			on_login_completed();
+			if (t.IsFaulted || t.IsCanceled) {
+				facebook_login_failed(t.Exception.ToString());
+			} else {
+				on_login_completed();
+			}
 		});
 	
 	}
@@ -96,7 +100,11 @@ public class ParseUtils{
 		}
 
 		currentUser.SaveAsync().ContinueWith(t => {	
-			on_update_completed();
+			if (t.IsFaulted || t.IsCanceled) {
+				on_update_failed(t.Exception.ToString());
+			} else {
+				on_update_completed();
+			}
 		});
 	}
 
@@ -149,10 +157,14 @@ public class ParseUtils{
 		});
 	}
 
-	public void email_reset(System.Action on_success) {
+	public void email_reset(System.Action on_success, System.Action<string> on_failure) {
 		Task resetRequestTask = ParseUser.RequestPasswordResetAsync(Core.get_instance().storable.user.email);
 		resetRequestTask.ContinueWith (t => {						
-				on_success();		
+				if (t.IsFaulted || t.IsCanceled) {
+					on_failure(t.Exception.ToString());
+				} else {
+					on_success();
+				}
 		});
 	}
 

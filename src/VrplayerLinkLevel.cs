@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -31,6 +32,7 @@ public class VrplayerLinkLevel {
 	public float focus_size=0;
 
 	private GameObject link_object = null;
+	private List<GameObject> face_objects = new List<GameObject>();
 
 	public void init() {
 		text_arabic_expanded=ArabicTextUtil.get_text(text_arabic, RTLService.RTL.NumberFormat.English, false, 75);
@@ -70,11 +72,12 @@ public class VrplayerLinkLevel {
 			create_link_or_hotspot(position, parent, 35);
 		}
 		else {
-			// On non-sphere geometry one object is made per cube face 0 to 3, but link_object
-			// keeps only the last, so destroy removes just that one.
+			// On non-sphere geometry one object is made per cube face 0 to 3; link_object keeps
+			// the last, and face_objects all four, so destroy removes them all.
 			for(int i=0; i<4; i++) {
 				position=CardboardUtils.uv_to_cube(700, i, u, v);
 				create_link_or_hotspot(position, parent, 50);
+				face_objects.Add(link_object);
 			}
 		}
 	}
@@ -207,5 +210,11 @@ public class VrplayerLinkLevel {
 		if(link_object!=null) {
 			UnityEngine.Object.Destroy(link_object);
 		}
+		foreach(GameObject face_object in face_objects) {
+			if(face_object!=null) {
+				UnityEngine.Object.Destroy(face_object);
+			}
+		}
+		face_objects.Clear();
 	}
 }

@@ -13,6 +13,6 @@ public class parse_auth_email_reset_apply : parse_base
     }
     public void apply()
     {
-        ParseUtils.get_instance ().email_reset ( (() => {status = ParseStatus.Success;} ) );
+        ParseUtils.get_instance ().email_reset ( (() => {status = ParseStatus.Success;} ), ((string t) => {status = ParseStatus.Failure;} ) );
     }
 }

@@ -238,7 +238,11 @@ public class vrplayer_cinema : vrplayer_base {
 		// viewer is meant to look around instead of having the screen follow the head.
 		if	(!((Core.get_instance().active_player_mode == VRUtils.VRType.Single180) ||
 			(Core.get_instance().active_player_mode == VRUtils.VRType.LeftRight180) ||
-			(Core.get_instance().active_player_mode == VRUtils.VRType.Spherical)) ) {
+			(Core.get_instance().active_player_mode == VRUtils.VRType.TopBottom180) ||
+			(Core.get_instance().active_player_mode == VRUtils.VRType.Spherical) ||
+			(Core.get_instance().active_player_mode == VRUtils.VRType.TopBottomSpherial) ||
+			(Core.get_instance().active_player_mode == VRUtils.VRType.SphericalFacebook) ||
+			(Core.get_instance().active_player_mode == VRUtils.VRType.SphericalFacebookDual)) ) {
 		
 			on_update_head_auto_reset();	
 		}
@@ -432,7 +436,7 @@ public class vrplayer_cinema : vrplayer_base {
 		string subtitle_path = string.Empty;
 
 		if(movie_path.Contains("file://")){
-			subtitle_path = movie_path.Replace(extension,".srt").Replace("file://",string.Empty);
+			subtitle_path = Path.ChangeExtension(movie_path,".srt").Replace("file://",string.Empty);
 		}	else {
 			subtitle_path = movie_path;
 		}
@@ -748,7 +752,7 @@ public class vrplayer_cinema : vrplayer_base {
 		// Notice that the SaveAsync call is done after the variable is
 		// assigned with its new value.
 		movie.SaveAsync().ContinueWith(t => {
-			Debug.Log ("saved");
+			Debug.Log (t.IsFaulted ? "Failure " + t.Exception.ToString() : "saved");
 		});
 		
 		logged = true;

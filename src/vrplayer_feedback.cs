@@ -91,7 +91,7 @@ public class vrplayer_feedback : vrplayer_base {
 		feedback["fixed"] = false;
 		
 		feedback.SaveAsync().ContinueWith(t => {
-			Debug.Log ("saved");
+			Debug.Log (t.IsFaulted ? "Failure " + t.Exception.ToString() : "saved");
 		});
 	}
 }

@@ -65,10 +65,10 @@ public class vrplayer_finder : vrplayer_base {
 
 		string path = text_object.gameObject.GetComponent<Text>().text;
 
-		// This is a substring test, so a folder name that contains ".ts" is treated as a video.
-		if(path.Contains(".mp4") || path.Contains(".3gp") || path.Contains(".ts")
-			|| path.Contains(".webm") || path.Contains(".mkv") || path.Contains(".f4v")
-			|| path.Contains(".avi") || path.Contains(".flv")){
+		// The name's ending is tested, so a folder name that contains ".ts" is opened.
+		if(path.EndsWith(".mp4") || path.EndsWith(".3gp") || path.EndsWith(".ts")
+			|| path.EndsWith(".webm") || path.EndsWith(".mkv") || path.EndsWith(".f4v")
+			|| path.EndsWith(".avi") || path.EndsWith(".flv")){
 
 			play(Core.get_instance().active_file_finder.get_full_path(path));
 

@@ -38,6 +38,14 @@ public class CinemaTests
 			Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, player.m_CurrentState);
 			Assert.Equal(6000, player.GetDuration());
 		}
+
+		int logged = Debug.lines.Count; // a sticky screen that starts curved has no focus to follow
+		Host.start("vrplayer_cinema");
+		Core.get_instance().use_sticky_screen = true;
+		Core.get_instance().active_player_mode = VRUtils.VRType.TopBottom180;
+		Core.get_instance().active_movie_path = film(6000);
+		Host.frames(3);
+		Assert.DoesNotContain(Debug.lines.Skip(logged), l => l.Contains("Exception"));
 	}
 
 	[Fact]
@@ -122,6 +130,11 @@ public class CinemaTests
 		Assert.Equal("", subtitle.text);
 		Host.seconds(1);
 		Assert.Equal("third\ntwo lines\n", subtitle.text);
+
+		string bare = Path.ChangeExtension(film(10000, srt), null); // a film with no extension keeps its subtitles
+		File.Move(bare + ".mp4", bare);
+		Host.cinema(bare);
+		Assert.Equal("first\n", Host.find<Text>("SubtitleText").text);
 	}
 
 	[Fact]

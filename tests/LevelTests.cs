@@ -77,6 +77,15 @@ public class LevelTests
 		VrplayerSceneLevel.clear_played_audios();
 		Core core = FocusTests.panorama();
 		Assert.True(Host.find<AudioSource>("audio").isPlaying);
+		VrplayerLinkLevel cube_link = DataManager.get_instance().link_levels.Single(l => l.vrplayer_link_level_id == 25);
+		DataManager.get_instance().scene_levels.Single(s => s.vrplayer_scene_level_id == 2).geometry = "Cube";
+		cube_link.destroy();
+		cube_link.create();
+		Assert.Equal(4, Object.FindObjectsOfType<FocusButtonBehaviour>().Count(b => b.gameObject.name == "FocusButtonVrplayerLink(Clone)")); // one a face
+		cube_link.destroy();
+		Assert.DoesNotContain(Object.FindObjectsOfType<FocusButtonBehaviour>(), b => b.gameObject.name == "FocusButtonVrplayerLink(Clone)");
+		DataManager.get_instance().scene_levels.Single(s => s.vrplayer_scene_level_id == 2).geometry = "Sphere";
+		cube_link.create();
 		FocusTests.aim(FocusTests.button("FocusButtonVrplayerHotspot"));
 		Host.frames(125);
 		Assert.Equal("A fountain from 1910", core.hotspot_text);

@@ -157,15 +157,29 @@ public class SignInTests
 		Assert.Equal("Test Viewer", Core.get_instance().storable.user.name);
 		Assert.Equal("viewer@mail.example", Core.get_instance().storable.user.email);
 
-		Settings.values.Remove("facebook_account");
-		try {
-			FB.IsLoggedIn = false;
-			Router.get_instance().nagivate("parse_login_facebook");
-			go("parse_login_facebook");
-			go("parse_auth_selection");
-		} finally {
-			Settings.values["facebook_account"] = account;
+		// Each refusal returns to the selection: no account, a token the backend refuses, a profile whose email another
+		// user has.
+		void refused(JsonObject named, bool logged_in)
+		{
+			Settings.values["facebook_account"] = named;
+			try {
+				FB.IsLoggedIn = logged_in;
+				Router.get_instance().nagivate("parse_login_facebook");
+				go("parse_login_facebook");
+				go("parse_auth_selection");
+			} finally {
+				Settings.values["facebook_account"] = account;
+			}
 		}
+		refused(null, false);
+		FB.AccessToken = "refused";
+		ParseUser.LogOutAsync().Wait();
+		refused(account, true);
+		string taken = new_email();
+		sign_up(taken);
+		JsonObject clash = (JsonObject)account.DeepClone();
+		clash["email"] = taken;
+		refused(clash, false);
 	}
 
 	[Fact]

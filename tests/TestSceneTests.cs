@@ -85,6 +85,8 @@ public class TestSceneTests
 			Assert.Contains("[clip.mp4]", Engine.gui);
 			Engine.click("clip.mp4");
 			Host.frames(2);
+			Engine.click("clip.mp4");
+			Host.frames(2);
 			Assert.Equal(MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING, player("file://" + clip).m_CurrentState);
 			Engine.click("..");
 			Host.frames(2);
@@ -135,6 +137,10 @@ public class TestSceneTests
 		Assert.Null(GameObject.Find("async_receiver"));
 		thumbnails.load_thumbnail("/sdcard/film.mp4", second.gameObject, null);
 		Assert.Equal(1, second.texture.width); // at once: a load from the file would wait a frame
+		second.texture = null;
+		IntentPlugin.get_instance().create_and_save_thumbnail("/sdcard/film.mp4", file_io_unity.get_instance().get_unity_path("thumbnails/_sdcard_film.mp4.png"));
+		Host.frames(1);
+		Assert.Null(second.texture); // a plain request calls back no finished receiver
 	}
 
 	[Fact]

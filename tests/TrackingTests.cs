@@ -100,6 +100,10 @@ public class TrackingTests
 			upright.GetComponent<CardboardEKFTracker>().start_tracking();
 			Host.frames(1);
 			Assert.Equal(start.heading, view(upright).heading, 1);
+			upright.GetComponent<CardboardEKFTracker>().stop_tracking(); // a stopped tracker holds the head
+			Input.acceleration = new Vector3(0, 0, -1);
+			Host.frames(30);
+			Assert.InRange(view(upright).elevation, -2, 2);
 
 			Transform flat = head(new Vector3(0, 0, -1)); // looking straight up or down, the turn is kept whole
 			Quaternion before = flat.localRotation;
