@@ -39,6 +39,8 @@ public class CinemaTests
 			Assert.Equal(6000, player.GetDuration());
 		}
 
+		Host.start("parse_init"); // the backend, where each film is recorded
+		Host.frames(1);
 		int logged = Debug.lines.Count; // a sticky screen that starts curved has no focus to follow
 		Host.start("vrplayer_cinema");
 		Core.get_instance().use_sticky_screen = true;

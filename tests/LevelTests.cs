@@ -47,6 +47,8 @@ public class LevelTests
 		int logged = Debug.lines.Count;
 		string films = Directory.CreateTempSubdirectory("films").FullName;
 		File.WriteAllText(Path.Combine(films, "7.srt"), "1\n00:00:00,000 --> 00:00:09,000\nseven\n");
+		Host.start("parse_init"); // the backend, where each film is recorded
+		Host.frames(1);
 		Host.cinema();
 		VrplayerCategory category = Core.get_instance().active_category;
 		category.movies.AddRange(Enumerable.Range(0, 8).Select(i => new VrplayerMovie(Path.Combine(films, i + ".mp4"))));
