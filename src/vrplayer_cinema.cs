@@ -236,13 +236,7 @@ public class vrplayer_cinema : vrplayer_base {
 
 		// Automatic re-centring is left out for the half-sphere and full-sphere modes, where the
 		// viewer is meant to look around instead of having the screen follow the head.
-		if	(!((Core.get_instance().active_player_mode == VRUtils.VRType.Single180) ||
-			(Core.get_instance().active_player_mode == VRUtils.VRType.LeftRight180) ||
-			(Core.get_instance().active_player_mode == VRUtils.VRType.TopBottom180) ||
-			(Core.get_instance().active_player_mode == VRUtils.VRType.Spherical) ||
-			(Core.get_instance().active_player_mode == VRUtils.VRType.TopBottomSpherial) ||
-			(Core.get_instance().active_player_mode == VRUtils.VRType.SphericalFacebook) ||
-			(Core.get_instance().active_player_mode == VRUtils.VRType.SphericalFacebookDual)) ) {
+		if	(Core.get_instance().is_flat_screen()) {
 		
 			on_update_head_auto_reset();	
 		}
@@ -432,7 +426,6 @@ public class vrplayer_cinema : vrplayer_base {
 		debug_text = GameObject.Find("DebugText").GetComponent<Text>();
 		subtitle_text = GameObject.Find("SubtitleText").GetComponent<Text>();
 
-		string extension = Path.GetExtension(movie_path);
 		string subtitle_path = string.Empty;
 
 		if(movie_path.Contains("file://")){
